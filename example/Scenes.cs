@@ -42,7 +42,9 @@ public static class Scenes
         var audio = New("Audio").AddComponent<AudioManager>();
         audio.source = audio.gameObject.AddComponent<AudioSource>();
         audio.clips = new[] { "loss", "roll", "badge" }.Select(n => new AudioClip { name = n }).ToArray();
-        New("Cloud", y: 40, z: -300).AddComponent<rotateAround>().Target = rotationPoint;
+        var cloud = New("Cloud", y: 40, z: -300).AddComponent<rotateAround>();
+        cloud.Target = rotationPoint;
+        cloud.speed = 0.1f;
 
         // The plane; its child colliders break off in a crash.
         var plane = New("Plane", z: -100, tag: "Player");
@@ -80,8 +82,8 @@ public static class Scenes
         var controller = plane.AddComponent<PlayerController>();
         controller.playerScrp = player;
         controller.MovementCollider = Box(New("MovementCollider", cam, z: 30), 200, 200);
-        var roll = New("RollCollider", cam, x: 30, y: -20, z: 25);
-        controller.RollCollider = Box(roll, 10, 10);
+        var roll = New("RollCollider", cam, x: 75, y: -50, z: 25);
+        controller.RollCollider = Box(roll, 20, 20);
         roll.AddComponent<RollButton>().playerScr = player;
         plane.AddComponent<OffsetController>();
 

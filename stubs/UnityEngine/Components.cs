@@ -92,7 +92,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         // A fixed screen of Width x Height pixels, PixelsPerUnit to a world unit, looking straight ahead.
-        public const float Width = 800, Height = 600, PixelsPerUnit = 10;
+        public const float Width = 800, Height = 600, PixelsPerUnit = 4;
 
         public static Camera main => EngineHost.objects
             .Where(o => o.tag == "MainCamera" && o.activeInHierarchy)
