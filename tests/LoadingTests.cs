@@ -1,4 +1,8 @@
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class LoadingTests : GameTest
@@ -25,14 +29,35 @@ public class LoadingTests : GameTest
         AdsManager.TestSetup(false, AdResult.FINISHED);
 
         EngineHost.LoadScene("loading");
-        EngineHost.Run(1);
+        var bar = GameObject.Find("Bar").GetComponent<Image>();
+        var fills = Enumerable.Range(0, 60).TakeWhile(_ => EngineHost.SceneName == "loading").Select(_ =>
+        {
+            EngineHost.Frame();
+            return bar.fillAmount;
+        }).ToList();
 
         Assert.Equal("game", EngineHost.SceneName);
+        Assert.Equal(0.1f, fills[0]);
+        Assert.Equal(fills.OrderBy(f => f), fills);
         Assert.Contains(logged, Log);
         Assert.Equal(version, GameInfo.SettingsVersion);
         Assert.Equal(fails, GameInfo.Settings.showAdAfterFails);
         Assert.Equal(version.ToString(), PlayerPrefs.GetString("serverSettingsVersion", "0"));
         Assert.True(AdsManager.IsAvailable(AdType.REWARDED));
         Assert.Equal(server == null, Log.Contains("Can't connect to server"));
+    }
+
+    [Fact]
+    public void WithoutAnAnswerTheGameOpensAfterFiveSeconds()
+    {
+        var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        Scenes.ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+        EngineHost.LoadScene("loading");
+        EngineHost.Run(4.9f);
+        Assert.Equal("loading", EngineHost.SceneName);
+        EngineHost.Run(0.3f);
+        Assert.Equal("game", EngineHost.SceneName);
+        silent.Stop();
     }
 }

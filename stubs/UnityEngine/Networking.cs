@@ -47,11 +47,11 @@ namespace UnityEngine.Networking
             }
         }
 
-        // Each frame waits for the requests in flight, so answers arrive on the next frame whatever
-        // the machine's speed.
+        // Each frame waits for the requests in flight, up to two seconds of real time, so answers
+        // arrive on the next frame whatever the machine's speed; a silent server lets frames go on.
         internal static void WaitPending()
         {
-            Task.WhenAll(pending).Wait();
+            Task.WhenAll(pending).Wait(TimeSpan.FromSeconds(2));
             pending.Clear();
         }
     }
