@@ -153,7 +153,7 @@ public static class Scenes
         levels.levelNum = Label("LevelNum", canvas);
         levels.LevelManagerIndex = stages;
         levels.skyBox = cam.AddComponent<Skybox>();
-        levels.ExposureValue = new[] { 1.2f, 1f, 0.7f, 0.35f };
+        levels.ExposureValue = new[] { 1.2f, 2f, 0.7f, 0.35f };
         levels.RainEffect = New("Rain", active: false);
         levels.rigid = body;
         levels.LevelShow = Label("LevelText", canvas);

@@ -27,8 +27,8 @@ public class RunTests : GameTest
     [InlineData(1, 0, 2f, "Afternoon", false)]
     [InlineData(3, 3, 0.35f, "Night", false)]
     [InlineData(4, 4, 1.2f, "Morning", false)]
-    [InlineData(5, 5, 1f, "Afternoon", true)]
-    [InlineData(8, 5, 1f, "Afternoon", true)]
+    [InlineData(5, 5, 2f, "Afternoon", true)]
+    [InlineData(8, 5, 2f, "Afternoon", true)]
     [InlineData(10, 9, 0.35f, "Night", false)]
     public void EachLevelOpensItsStage(int level, int stage, float exposure, string timeOfDay, bool rain)
     {
