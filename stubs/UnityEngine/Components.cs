@@ -151,11 +151,10 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, (string method, float length)> clipEvents = new Dictionary<string, (string, float)>();
 
-        public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+        // No clip here is driven by a bool.
+        public void SetBool(string name, bool value) { }
 
         // A bound trigger plays a clip whose event calls its method on this object when the clip ends.
         public void SetTrigger(string name)
