@@ -57,9 +57,10 @@ public static class Program
                 Find(a[1]).SendMessage(a[2]);
                 break;
             case "hit":
+                GameObject target = Find(a[1]);
                 Collider other = Find(a[2]).GetComponent<Collider>();
-                Find(a[1]).SendMessage("OnCollisionEnter", new Collision { collider = other });
-                Find(a[1]).SendMessage("OnTriggerEnter", other);
+                target.SendMessage("OnCollisionEnter", new Collision { collider = other });
+                target.SendMessage("OnTriggerEnter", other);
                 break;
             case "leave":
                 Find(a[1]).SendMessage("OnTriggerExit", Find(a[2]).GetComponent<Collider>());
