@@ -119,9 +119,13 @@ public class PointsSystem : MonoBehaviour
     }
     public void badgeCollector()
     {
-        // Ten reaches award a badge; the counter resets and 10 coins are added one second later.
+        // Ten reaches award a badge, counted, saved and shown; the counter resets and 10 coins are
+        // added one second later.
         if (reachToBadge >= 10)
         {
+            Badge++;
+            PlayerPrefs.SetInt("badge", Badge);
+            badgeText.text = Badge.ToString();
             AudioManager.PlaySound("badge");
             BadgeEffect.SetActive(true);
             reachToBadge = 0;

@@ -86,6 +86,8 @@ public class RunTests : GameTest
         Do("send PointsSystem badgeCollector");
         Assert.True(Points.BadgeEffect.activeSelf);
         Assert.Contains("Sound: badge", Log);
+        Assert.Equal("1", Points.badgeText.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("badge"));
         Do("wait 1.2");
         Assert.Equal("27", Points.PlyaerTotalPoints_Text.text);
 
