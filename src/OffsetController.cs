@@ -5,6 +5,7 @@ public class OffsetController : MonoBehaviour {
     private Vector2 secondPressPos;
     private Vector2 currentSwipe;
     public PlayerBehaviour rollFunction;
+    private float rollTime = 1f;
 
     // Start is called before the first frame update
     void Start() {
@@ -26,6 +27,8 @@ public class OffsetController : MonoBehaviour {
             // of the unit vector); a tap gives a zero vector and fails.
             if (currentSwipe.x > 0 && currentSwipe.y > -0.5f && currentSwipe.y < 0.5f) {
                 rollFunction.RollPlayer();
+                // A swipe rolls once: the roll is stopped after rollTime seconds.
+                rollFunction.Invoke("stopRoll", rollTime);
             }
         }
     }

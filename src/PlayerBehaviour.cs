@@ -194,8 +194,9 @@ public class PlayerBehaviour : MonoBehaviour {
 
     public void RollPlayer()
     {
-        if (IsDead == false)
+        if (IsDead == false && isRolling == false)
         {
+            isRolling = true;
             // Rolling doubles the distance score rate from 10 to 20.
             PointsSystem.S.DistancePointsSpeed = 20f;
             AudioManager.PlaySound("roll");
@@ -203,18 +204,23 @@ public class PlayerBehaviour : MonoBehaviour {
             transform.tag = "RollPlayer";
             myAnim.SetBool("loopRoll", true);
             CameraFollow.movementSpeed += 3f;
-            // Speed changes are relative, so each RollPlayer call stacks another +3 that one
-            // stopRoll does not fully undo.
+            // Speed changes are relative; a roll already active adds nothing, so one stopRoll
+            // undoes it.
             movementSpeed += 3f;
         }
     }
     
     public void stopRoll()
     {
+        // Only an active roll is undone, so a release after death and respawn leaves the speed.
+        if (isRolling == false)
+        {
+            return;
+        }
+        isRolling = false;
         PointsSystem.S.DistancePointsSpeed = 10f;
         myAnim.SetBool("loopRoll", false);
         transform.tag = "Player";
-        // Subtracts 3 whether or not a roll was active; call only after RollPlayer.
         movementSpeed -= 3f;
         CameraFollow.movementSpeed -= 3f;
         SpeedEffect.SetActive(false);

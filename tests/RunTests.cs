@@ -154,6 +154,12 @@ public class RunTests : GameTest
         Assert.Equal(rolls ? 20 : 10, Points.DistancePointsSpeed);
         Assert.Equal(rolls, Player.SpeedEffect.activeSelf);
         Assert.Equal(rolls, Log.Contains("Sound: roll"));
+
+        // The roll ends by itself; a second swipe leaves no speed behind.
+        Do("swipe " + swipe, "wait 1.1");
+        Assert.Equal("Player", Player.tag);
+        Assert.Equal(6, Player.movementSpeed);
+        Assert.Equal(10, Points.DistancePointsSpeed);
     }
 
     [Fact]
@@ -207,6 +213,16 @@ public class RunTests : GameTest
         Assert.Equal(6, Player.movementSpeed);
         Do("wait 3");
         Assert.False(Player.ImmuneShield.activeSelf);
+    }
+
+    [Fact]
+    public void ARollHeldThroughACrashLeavesTheRespawnSpeed()
+    {
+        Game();
+        StartRun();
+        Do("touch 1 began 700 100", "hit Plane DeadZone", "send LevelSystem KeepPlaying", "wait 0.2", "touch 1 ended 700 100");
+        Assert.Equal(6, Player.movementSpeed);
+        Assert.Equal(6, CameraFollow.movementSpeed);
     }
 
     [Theory]
