@@ -115,6 +115,7 @@ public class PlayerBehaviour : MonoBehaviour {
         audiosrc.Play();
         camFollow.enabled = true;
         myAnim.enabled=true;
+        propellor.enabled = true;
         // Pieces left over from the break-apart are cleared in case the two-second cleanup has not
         // run yet.
         foreach (Transform child in BrokenParts.transform) {

@@ -69,9 +69,8 @@ public class PlayerController : MonoBehaviour
                     }
                 }
             }
-            // Runs for any moving finger while dragging, not only MovementTouchID, so a moving
-            // roll finger over MovementCollider also steers.
-            if (Input.GetTouch(i).phase == TouchPhase.Moved && IsTouching == true)
+            // Only the finger that owns the drag steers.
+            if (Input.GetTouch(i).phase == TouchPhase.Moved && IsTouching == true && Input.GetTouch(i).fingerId == MovementTouchID)
             {
                 Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(i).position);
                 RaycastHit hit;
@@ -102,8 +101,8 @@ public class PlayerController : MonoBehaviour
                     }
                 }
             }
-            // A cancelled touch is not handled here, so its ID stays claimed.
-            if (Input.GetTouch(i).phase == TouchPhase.Ended)
+            // A cancelled touch frees its ID as an ended one does.
+            if (Input.GetTouch(i).phase == TouchPhase.Ended || Input.GetTouch(i).phase == TouchPhase.Canceled)
             {
                 if (Input.GetTouch(i).fingerId == MovementTouchID)
                 {
