@@ -279,12 +279,10 @@ public class LevelSystem : MonoBehaviour
 
         while (!Mathf.Approximately(exposure, currentExposure))
         {
-            float setExpusure;
             // Each frame the remaining gap shrinks to a fifth: going from 2 toward 1 gives 1.2,
             // 1.04, 1.008, until Mathf.Approximately holds.
-            setExpusure = Mathf.Lerp(currentExposure, exposure, 0.2f);
-            RenderSettings.skybox.SetFloat("_Exposure", setExpusure);
-            exposure = setExpusure;
+            exposure = Mathf.Lerp(currentExposure, exposure, 0.2f);
+            RenderSettings.skybox.SetFloat("_Exposure", exposure);
             yield return null;
         }
 

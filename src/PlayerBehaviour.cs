@@ -177,7 +177,7 @@ public class PlayerBehaviour : MonoBehaviour {
             }
             
             GameObject bullet = Instantiate(part.gameObject, BrokenParts.transform);
-            Rigidbody rb= bullet.gameObject.AddComponent<Rigidbody>();
+            Rigidbody rb= bullet.AddComponent<Rigidbody>();
             bullet.GetComponent<Collider>().enabled = true;
             rb.AddForce(new Vector3(UnityEngine.Random.Range(-5f,5f),UnityEngine.Random.Range(-5f,5f),UnityEngine.Random.Range(-5f,5f)),ForceMode.Impulse);
             part.gameObject.SetActive(false);

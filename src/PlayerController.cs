@@ -53,10 +53,9 @@ public class PlayerController : MonoBehaviour
                         MovementTouchID = Input.GetTouch(i).fingerId;
 
                         y = hit.point.y;
-                        Vector3 target = new Vector3(transform.position.x, y, transform.position.z);
                         // Offset between the touch point and the player at touch start, so the
                         // player keeps that gap instead of jumping under the finger.
-                        Distance = target.y - transform.position.y;
+                        Distance = y - transform.position.y;
                         IsTouching = true;
                     }
                     if (hit.collider == RollCollider && RollTouchID == -1)
@@ -79,8 +78,7 @@ public class PlayerController : MonoBehaviour
                     if (hit.collider == MovementCollider)
                     {
                         y = hit.point.y;
-                        Vector3 target = new Vector3(transform.position.x, y, transform.position.z);
-                        OffsetPoint.SetPositionY(target.y - Distance);
+                        OffsetPoint.SetPositionY(y - Distance);
                         
                         // Clamp to LimitsY, for example a target of 60 becomes 51 and -90 becomes
                         // -79.
