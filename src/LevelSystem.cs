@@ -202,13 +202,13 @@ public class LevelSystem : MonoBehaviour
             lastLevel = Level;
         }
 
-        int level1 = Level;
+        int stage = Level;
 
         // Beyond 7 the stages cycle through 5-7: level 8 gives 5, 9 gives 6, 10 gives 7, 11 gives
         // 5.
         if (Level > 7)
         {
-            level1 = 5 + ((Level - 8) % 3);
+            stage = 5 + ((Level - 8) % 3);
         }
 
         // All stage objects go off first, so only one stays active. Rain and wind go back to
@@ -223,7 +223,7 @@ public class LevelSystem : MonoBehaviour
 
         // Uses LevelManagerIndex entries 0, 1, 3, 4, 5, 8 and 9 and ExposureValue 0-3, so those
         // arrays need at least 10 and 4 entries.
-        switch (level1)
+        switch (stage)
         {
             case 1:
                 currentExposure = ExposureValue[1];

@@ -16,8 +16,8 @@ public class LostPanel : MonoBehaviour {
         // Ad-dependent parts are shown only when a rewarded ad is ready at the moment the panel
         // starts.
         if (AdsManager.IsAvailable(AdType.REWARDED)) {
-            foreach (var component in AdHideParts) {
-                component.SetActive(true);
+            foreach (var part in AdHideParts) {
+                part.SetActive(true);
             }
         }
         else {

@@ -176,9 +176,9 @@ public class PlayerBehaviour : MonoBehaviour {
              continue;   
             }
             
-            GameObject bullet = Instantiate(part.gameObject, BrokenParts.transform);
-            Rigidbody rb= bullet.AddComponent<Rigidbody>();
-            bullet.GetComponent<Collider>().enabled = true;
+            GameObject piece = Instantiate(part.gameObject, BrokenParts.transform);
+            Rigidbody rb= piece.AddComponent<Rigidbody>();
+            piece.GetComponent<Collider>().enabled = true;
             rb.AddForce(new Vector3(UnityEngine.Random.Range(-5f,5f),UnityEngine.Random.Range(-5f,5f),UnityEngine.Random.Range(-5f,5f)),ForceMode.Impulse);
             part.gameObject.SetActive(false);
         }
