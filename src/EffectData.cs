@@ -25,9 +25,9 @@ public class EffectData
 	/// <summary>
 	/// Zero position and rotation with unit scale leave the effect's transform unchanged.
 	/// </summary>
-	public Vector3 m_goPos = new Vector3(0f, 0f, 0f); // 위치
-	public Vector3 m_goRotation = new Vector3(0f, 0f, 0f); // 회전값
-	public Vector3 m_goScale = new Vector3(1f, 1f, 1f); // 크기
+	public Vector3 m_goPos = Vector3.zero; // 위치
+	public Vector3 m_goRotation = Vector3.zero; // 회전값
+	public Vector3 m_goScale = Vector3.one; // 크기
 	
 	public bool m_bSortingFoldout = true; // Effect Sorting Foldout	
 	#endregion

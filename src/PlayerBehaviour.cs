@@ -64,7 +64,7 @@ public class PlayerBehaviour : MonoBehaviour {
         isRolling= false;
         rigid = GetComponent<Rigidbody>();
         // Gravity is zeroed globally, affecting every Rigidbody including the broken pieces.
-        Physics.gravity= new Vector3(0,0,0);
+        Physics.gravity= Vector3.zero;
         canPress = true;
         IsDead = false;
     }
