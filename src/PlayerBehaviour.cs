@@ -149,13 +149,9 @@ public class PlayerBehaviour : MonoBehaviour {
 
     private void DeadTrigger()
     {   
-        if (isRolling)
-        {
-            // Roll is undone first so its +3 speed is removed and the tag reset before it becomes
-            // Untagged.
-            stopRoll();
-            isRolling = false;
-        }
+        // An active roll is undone first so its +3 speed is removed and the tag reset before it
+        // becomes Untagged; stopRoll itself does nothing when no roll is on.
+        stopRoll();
         transform.tag = "Untagged";
         myAnim.enabled = false;
         PointsSystem.S.timer = false;
